@@ -652,15 +652,14 @@ namespace InventoryScan_Common
       {
         get 
         {
-          // The comparison is exact and case-sensitive against the upper-case constants.
-          // GetConfigValues upper-cases the stored unit, but Initialize and SetBusinessUnit store
-          // it as given, so "quavarix" returns an empty string here. Any unit other than the two
-          // known ones also yields empty, and a unit that was never loaded throws.
-          if (_strBusinessUnit.Equals(QUAVARIX))
+          // The unit is upper-cased before the comparison, because Initialize and SetBusinessUnit
+          // store it as given ("quavarix"). Any unit other than the two known ones yields empty,
+          // and a unit that was never loaded throws.
+          if (_strBusinessUnit.ToUpper().Equals(QUAVARIX))
           {  
             return _strUploadParam1; 
           }
-          else if (_strBusinessUnit.Equals(DORTALIA))
+          else if (_strBusinessUnit.ToUpper().Equals(DORTALIA))
           {  
             return _strUploadParam2; 
           }
