@@ -598,6 +598,7 @@ namespace InventoryScan_Common
                             // backup or pruning fails after a good upload, the count stays set
                             // while the return is 1.
                             NumOfItemsSent = 0;
+                            UserMsg = "File Upload Failed!  Please contact System Support if problem exists.";
                         }
                     }
                     else
