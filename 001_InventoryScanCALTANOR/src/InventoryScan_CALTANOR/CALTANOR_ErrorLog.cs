@@ -270,7 +270,9 @@ namespace InventoryScan_CALTANOR
 
                 //**************************************
                 // check for files to delete
-                // start at 1, because position 0 is latest log
+                // GetFiles is not sorted. Sorted, position 0 is the latest log, whose name is a
+                // prefix of every backup name, so the loop starts at 1.
+                aFilesToCheck.Sort();
                 for (int j = 1; j < aFilesToCheck.Count; j++)
                 {
                     string strCheckName = (string)aFilesToCheck[j];
