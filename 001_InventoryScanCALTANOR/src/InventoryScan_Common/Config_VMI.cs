@@ -556,9 +556,10 @@ namespace InventoryScan_Common
         StringBuilder outPath = null;
         try
         {
-          // Unlike SetDataDirPath, the delimiter is always added, so a persisted directory ending
-          // in "\" produces a doubled separator.
-          outPath = new StringBuilder(_strDataDirPersisted);
+          // The persisted directory lies under BasePath, where DataDir.PersistedExists creates it.
+          // Unlike SetDataDirPath, the delimiter is always added, so a base path ending in "\"
+          // produces a doubled separator.
+          outPath = new StringBuilder(_strBasePath).Append(PATHDELIM).Append(_strDataDirPersisted);
           outPath.Append(PATHDELIM).Append(_strReorderFileName);
           _strPersistedReorderFullFileName = outPath.ToString();
         }
