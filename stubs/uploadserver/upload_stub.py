@@ -71,12 +71,15 @@ def check_upload(target, headers, body, store):
             return 'line %d is not in the reorder format: %s' % (n, l)
     if not param:
         return 'param is empty'
-    with lock:
-        n = len([f for f in os.listdir(store) if f.endswith('-param.txt')]) + 1
-        with open(os.path.join(store, '%d-%s' % (n, os.path.basename(name) or 'upload.txt')), 'wb') as f:
-            f.write(content)
-        with open(os.path.join(store, '%d-param.txt' % n), 'w') as f:
-            f.write(param)
+    try:
+        with lock:
+            n = len([f for f in os.listdir(store) if f.endswith('-param.txt')]) + 1
+            with open(os.path.join(store, '%d-%s' % (n, os.path.basename(name) or 'upload.txt')), 'wb') as f:
+                f.write(content)
+            with open(os.path.join(store, '%d-param.txt' % n), 'w') as f:
+                f.write(param)
+    except OSError as e:
+        return 'could not store the upload: %s' % e
     return None
 
 
