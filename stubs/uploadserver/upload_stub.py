@@ -3,8 +3,12 @@
 
 Listens on 127.0.0.1:PORT as the HTTP proxy that the program's Options dialog points at. A plain
 GET (the connectivity check) answers 200. CONNECT host:443 is answered and the socket is wrapped
-in TLS with this stand-in's own certificate for that host (made with openssl on first start and
-trusted for Mono with `cert-sync --user`). Inside, the multipart POST of the reorder file is read
+in TLS with this stand-in's own certificate for that host (made with openssl when it is missing).
+At every start the served certificate is trusted for Mono with `cert-sync --user`, run twice: that
+makes Mono's user stores hold exactly this certificate, but in the BTLS store a remade certificate
+has the old one's file name (from the subject), so the first run writes it and then removes the old
+one under that name, and the second run adds it; when it is already trusted the second run changes
+nothing. Inside, the multipart POST of the reorder file is read
 whole: every line must be in the reorder-file format (O7<item>@<qty>) and the `param` query value
 must not be empty. What was received is stored in the STORE folder as <n>-<file> and
 <n>-param.txt, and the answer is <result>ok</result>, or an error result saying what was wrong.
@@ -17,13 +21,15 @@ LINE = re.compile(r'^O7\d+@\d+$')
 lock = threading.Lock()
 
 
-def make_cert(certdir, host):
+def make_cert(certdir, host, trust=False):
     cert, key = os.path.join(certdir, host + '.pem'), os.path.join(certdir, host + '.key')
     if not os.path.exists(cert):
         os.makedirs(certdir, exist_ok=True)
         subprocess.run(['openssl', 'req', '-x509', '-newkey', 'rsa:2048', '-nodes', '-days', '3650',
                         '-keyout', key, '-out', cert, '-subj', '/CN=' + host,
                         '-addext', 'subjectAltName=DNS:' + host], check=True, capture_output=True)
+        trust = True
+    for _ in range(2 if trust else 0):
         subprocess.run(['cert-sync', '--user', cert], check=True, capture_output=True)
     ctx = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     ctx.load_cert_chain(cert, key)
@@ -127,7 +133,7 @@ def main():
     ap.add_argument('--certdir', default=os.path.join(os.path.expanduser('~'), '.upload_stub'))
     args = ap.parse_args()
     os.makedirs(args.store, exist_ok=True)
-    make_cert(args.certdir, 'inventory.scanhost.example')
+    make_cert(args.certdir, 'inventory.scanhost.example', trust=True)
     srv = socket.socket()
     srv.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
     srv.bind(('127.0.0.1', args.port))
