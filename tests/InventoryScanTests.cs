@@ -82,6 +82,33 @@ namespace Tests
         }
 
         [Fact]
+        public void Retrieve_reads_every_scan_of_a_reply_longer_than_one_read()
+        {
+            // 400 scans take more bytes than the port buffers at once.
+            string basePath = Support.NewTempDir();
+            string barcodes = Path.Combine(basePath, "barcodes.txt");
+            List<string> lines = new List<string>();
+            for (int i = 10001; i <= 10400; i++)
+                lines.Add(i + "@1");
+            File.WriteAllLines(barcodes, lines);
+            Process scanner = Support.StartStub("scanner/scanner_stub.py", "--link " + ScannerLink + " --file " + barcodes);
+            try
+            {
+                Support.SaveProxy(Support.FreePort());
+                List<ScanStatus> progress = new List<ScanStatus>();
+                ScanStatus result = RunScanWorker(basePath, progress);
+
+                Assert.True(progress.Exists(s => s.Msg == "400 scans retrieved.  "), result.Msg + " " + result.ErrDtlMsg);
+                Assert.Equal(400, File.ReadAllLines(Path.Combine(basePath, "data", "QUALENIAReordItems.txt")).Length);
+                Assert.Equal("", File.ReadAllText(barcodes));
+            }
+            finally
+            {
+                Support.Stop(scanner);
+            }
+        }
+
+        [Fact]
         public void Retrieve_without_a_scanner_stops_at_step_zero()
         {
             List<ScanStatus> progress = new List<ScanStatus>();

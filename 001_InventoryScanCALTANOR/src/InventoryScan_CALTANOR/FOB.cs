@@ -563,16 +563,22 @@ namespace InventoryScan_CALTANOR
                 System.Threading.Thread.Sleep(200);
                 if (SendCommand(this._aUploadScansCmd, this._aUploadScansCmd.Length))
                 {
-                    // This is a fixed 5 s wait. Only the bytes buffered when it ends are read and
-                    // decoded, so the whole upload must arrive within it.
+                    // After a 5 s wait the reply is read until no more bytes arrive within 500 ms,
+                    // so an upload too long for one read is decoded whole.
                     System.Threading.Thread.Sleep(5000);
                     int numOfBytes = -1;
                     numOfBytes = _serialPort.BytesToRead;
                     if (numOfBytes > 0)
                     {
-                        byte[] buffer = new byte[numOfBytes];
-
-                        _serialPort.Read(buffer, 0, numOfBytes);
+                        System.IO.MemoryStream reply = new System.IO.MemoryStream();
+                        while (numOfBytes > 0)
+                        {
+                            byte[] chunk = new byte[numOfBytes];
+                            reply.Write(chunk, 0, _serialPort.Read(chunk, 0, numOfBytes));
+                            System.Threading.Thread.Sleep(500);
+                            numOfBytes = _serialPort.BytesToRead;
+                        }
+                        byte[] buffer = reply.ToArray();
 
                         if (buffer[0] == RESP_OK && buffer[1] == RESP_STX)
                         {
@@ -626,8 +632,8 @@ namespace InventoryScan_CALTANOR
         /// Decodes the upload reply into _ListOfNewScans. Records start at offset 10. Each record
         /// is a length byte L, then L-5 ASCII barcode bytes starting two bytes after it, and the
         /// next length byte sits L+1 bytes further on. A zero length byte, or the end of the
-        /// buffer, ends the list. Returns false when any barcode was rejected or parsing threw, but
-        /// decoding carries on past rejected barcodes.
+        /// buffer, ends the list. Returns false when any barcode was rejected, but decoding carries
+        /// on past rejected barcodes. A reply that breaks off mid-record throws.
         /// </summary>
         private bool DecipherScans (byte[] buffer)
         {
@@ -649,8 +655,8 @@ namespace InventoryScan_CALTANOR
                     {
                         numOfBytes = buffer[i];
                         // A length below 5, or one that runs past the buffer, makes GetString
-                        // throw. The catch below then ends decoding and keeps the scans already in
-                        // the list.
+                        // throw. The catch below passes it on, so UploadScans fails and neither
+                        // saves the scans already in the list nor clears the scanner.
                         string barCd = System.Text.Encoding.ASCII.GetString(buffer, (i + 2), (numOfBytes - 5));
                         // Together with the loop's i++ this advances L+1 bytes. Example: a length
                         // of 15 at offset 10 gives a 10-character barcode from offsets 12 to 21,
@@ -675,10 +681,9 @@ namespace InventoryScan_CALTANOR
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                blnRtn = false;
-                this._ErrMsgDtl.Append(ex.ToString());
+                throw;
             }
 
             return blnRtn;
