@@ -198,6 +198,10 @@ namespace Tests
                 at = next;
             }
             Assert.DoesNotContain("entry 2", all);
+
+            // Viewing the logs leaves none of them open: the next entry is still written.
+            Assert.True(log.Create("entry 8"));
+            Assert.Contains("entry 8", log.GetAll());
         }
 
         [Fact]

@@ -86,6 +86,7 @@ namespace InventoryScan_CALTANOR
                             {
                                 sbBuffer.Append(strRead).Append(NEWLINECHAR);
                             }
+                            srReader.Close();
                             sbBuffer.Append(FILESEPERATOR).Append(NEWLINECHAR);
                         }
                     }
