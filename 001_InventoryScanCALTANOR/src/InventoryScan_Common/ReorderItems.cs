@@ -908,6 +908,7 @@ namespace InventoryScan_Common
                 else
                 {
                     if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('E', (strPrefix + "Response Code: "+ WebResp.StatusCode + " : " + WebResp.StatusDescription)); 
+                    WebResp.Close();
                 }
 
                 if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('E', strPrefix + "Exit");
@@ -1033,7 +1034,7 @@ namespace InventoryScan_Common
 
                         byte[] formHeaderBytes = System.Text.Encoding.UTF8.GetBytes(sb.ToString());
 
-                        byte[] footerBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
+                        byte[] footerBytes = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
                         fileStream = new FileStream(Config_VMI.ReorderFullFileName, FileMode.Open, FileAccess.Read);
 
@@ -1303,8 +1304,12 @@ namespace InventoryScan_Common
                         outFile.Dispose();
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    // Lines still buffered are written on close, so a failure here means the
+                    // scans were not saved.
+                    retVal = false;
+                    MsgDtl = "Persist Scan Data Error.  " + ex.ToString();
                 }
             }
             if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('E', strPrefix + "Exit");

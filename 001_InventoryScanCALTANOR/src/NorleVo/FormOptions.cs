@@ -643,6 +643,7 @@ namespace NorleVo
                     {
                         if (InventoryScan_Common.Config_VMI.LogFile != null)
                             InventoryScan_Common.Config_VMI.LogFile.Write('E', strPrefix + "Response Code: " + myResponse.StatusCode + " : " + myResponse.StatusDescription);
+                        myResponse.Close();
                     }
                     return blnRetVal;
                 }
