@@ -32,8 +32,8 @@ namespace GISInstall
             }
             catch (Win32Exception runErr)
             {
-                // Only these two error codes show a message; any other Win32Exception code is
-                // caught without one.
+                // File-not-found and access-denied have their own messages; any other code
+                // shows the general one.
                 if (runErr.NativeErrorCode == ERROR_FILE_NOT_FOUND)
                 {
                     MessageBox.Show("Could not find gis_setup.exe.  Contact system support.");
@@ -43,6 +43,10 @@ namespace GISInstall
                     if (runErr.NativeErrorCode == ERROR_ACCESS_DENIED)
                     {
                         MessageBox.Show("Could not access gis_setup.exe.  Contact system support.");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Could not run gis_setup.exe.  Contact system support.");
                     }
                 }
             }
@@ -88,6 +92,10 @@ namespace GISInstall
                     if (runErr.NativeErrorCode == ERROR_ACCESS_DENIED)
                     {
                         MessageBox.Show("Could not access User Guide.  Contact system support.");
+                    }
+                    else
+                    {
+                        MessageBox.Show("Could not open User Guide.  Contact system support.");
                     }
                 }
             }
