@@ -224,9 +224,9 @@ namespace InventoryScan_CALTANOR
                             {
                                 if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('D', "Scans Uploaded");
 
-                                // Runs whenever the upload reply had a valid header, even when
-                                // some barcodes were rejected. UploadScans still returns true in
-                                // that case.
+                                // Runs whenever the upload reply had a valid header and decoded
+                                // to its end, even when some barcodes were rejected. UploadScans
+                                // still returns true in that case.
                                 blnRtn = SaveAndClearScans(out ErrMsgShort, out NumOfScansRetrieved, out NumOfScansSaved);
                                 this._ErrMsgDtl.Append("Number of scans not retrieved:").Append(this._NumOfBadScans);
                                 this._ErrMsgDtl.Append(" Number of scans sucessfully retrieved:").Append(NumOfScansRetrieved);
