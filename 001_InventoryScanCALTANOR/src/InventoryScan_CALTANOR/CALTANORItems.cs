@@ -15,21 +15,21 @@ namespace InventoryScan_CALTANOR
 
             bool ret = false;  // fail by default
             iNumOfItemsSent = 0;
-            InventoryScan_Common.ReorderItems reorderFob = null;
+            InventoryScan_Common.ReorderItems reorderItems = null;
             strErrShortMsg = string.Empty;
             strErrDtlMsg = string.Empty;
 
             try
             {
-                reorderFob = new InventoryScan_Common.ReorderItems();
+                reorderItems = new InventoryScan_Common.ReorderItems();
 
-                if (!reorderFob.InternetConnAvailable())
+                if (!reorderItems.InternetConnAvailable())
                 {
                     ret = false;
                     strErrShortMsg = "Internet connectivity not available.  Try again later.";
 
                 }
-                else if (!reorderFob.UploadFileExists())
+                else if (!reorderItems.UploadFileExists())
                 {
                     ret = false;
                     strErrShortMsg = "There are no items to be sent at this time.";
@@ -37,7 +37,7 @@ namespace InventoryScan_CALTANOR
                 else
                 {
                     // upload file and archive it
-                    int iUploadResult = reorderFob.Upload(out strErrDtlMsg, out strErrShortMsg, out iNumOfItemsSent);
+                    int iUploadResult = reorderItems.Upload(out strErrDtlMsg, out strErrShortMsg, out iNumOfItemsSent);
 
                     if (iUploadResult == 0)
                     {

@@ -664,9 +664,9 @@ namespace InventoryScan_CALTANOR
                         i = i + numOfBytes;
 
                         ReorderItemsDtl objReorderItemsDtl = new ReorderItemsDtl();
-                        string titleOfMsg = string.Empty;                        
+                        string barCdErrMsgDtl = string.Empty;                        
 
-                        if (objReorderItemsDtl.SetDtlLnFromBarCdLabel_CALTANOR(barCd, out titleOfMsg))
+                        if (objReorderItemsDtl.SetDtlLnFromBarCdLabel_CALTANOR(barCd, out barCdErrMsgDtl))
                         {
                             this._ListOfNewScans.Add (objReorderItemsDtl);
                         }
@@ -676,7 +676,7 @@ namespace InventoryScan_CALTANOR
                             // added to the list, so it is never saved.
                             blnRtn = false;
                             this._NumOfBadScans++;
-                            this._ErrMsgDtl.Append(this._strNewLine).Append( titleOfMsg);
+                            this._ErrMsgDtl.Append(this._strNewLine).Append( barCdErrMsgDtl);
                         }
                     }
                 }

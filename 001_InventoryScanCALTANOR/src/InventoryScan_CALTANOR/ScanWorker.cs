@@ -240,28 +240,28 @@ namespace InventoryScan_CALTANOR
             // strErrDtlMsg.
             strErrShortMsg = string.Empty;
             strErrDtlMsg = string.Empty;
-            bool e = false;
+            bool ret = false;
             try
             {
                 string strErrMsg = string.Empty;
                 if (Config_VMI.Initialize(_strApplExecPath, out strErrMsg) != 0)
                 {
-                    e = false;
+                    ret = false;
                     strErrDtlMsg = strErrMsg;
                     strErrShortMsg = "Unable to initialize application.  Contact systems support for assistance.";
                 }
                 else
                 {
-                    e = true;
+                    ret = true;
                 }
             }
             catch (Exception eXcep)
             {
-                e = false;
+                ret = false;
                 strErrDtlMsg = "Error: " + eXcep.Message;
                 strErrShortMsg = "Unable to initialize application.  Contact systems support for assistance.";
             }
-            return e;
+            return ret;
         }
 
         // ============================================================
@@ -272,7 +272,7 @@ namespace InventoryScan_CALTANOR
 
             // An exception from the upload becomes a false result with messages, so it never
             // reaches OnDoWork's generic handler.
-            bool e = false;
+            bool ret = false;
             iNumOfItemsSent = 0;
             strErrShortMsg = string.Empty;
             strErrDtlMsg = string.Empty;
@@ -280,15 +280,15 @@ namespace InventoryScan_CALTANOR
             try
             {
                 CALTANORItems reorder = new CALTANORItems();
-                e = reorder.UploadItems(out strErrShortMsg, out strErrDtlMsg, out iNumOfItemsSent);
+                ret = reorder.UploadItems(out strErrShortMsg, out strErrDtlMsg, out iNumOfItemsSent);
             }
             catch (Exception eXcep)
             {
-                e = false;
+                ret = false;
                 strErrShortMsg = "File Upload Failed!  Please contact System Support if problem exists.";
                 strErrDtlMsg = "Error- UploadItems - " + eXcep.Message;
             }
-            return e;
+            return ret;
         }
     }
 }

@@ -108,8 +108,8 @@ namespace InventoryScan_Common
         public int GetNumOfItems()
         {
             int retVal = 0;
-            StreamReader sw = null;
-            string strFullFileName = null;
+            StreamReader sr = null;
+            string strErrMsg = null;
 
 
             strPrefix = "ReorderItems.GetNumOfItems --> ";
@@ -122,12 +122,12 @@ namespace InventoryScan_Common
                     if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('E', strPrefix + "Reorder File Exists, remove qty 0 items from file.");
 
                     // ignore return when not 0, the qty 0 will just be ignored.
-                    RemoveQty0ItemsFromFile(out strFullFileName);
+                    RemoveQty0ItemsFromFile(out strErrMsg);
 
                     // Read after the rewrite so that the count reflects the cleaned file when
                     // cleanup succeeded.
-                    sw = new StreamReader(Config_VMI.ReorderFullFileName);
-                    while (sw.ReadLine() != null)
+                    sr = new StreamReader(Config_VMI.ReorderFullFileName);
+                    while (sr.ReadLine() != null)
                     {
                         retVal++;
                     }
@@ -141,12 +141,12 @@ namespace InventoryScan_Common
             {
                 try
                 {
-                    if (sw != null)
+                    if (sr != null)
                     {
-                        sw.Close();
-                        sw.Dispose();
+                        sr.Close();
+                        sr.Dispose();
                     }
-                    sw = null;
+                    sr = null;
                 }
                 catch (Exception exMsg)
                 {
@@ -637,7 +637,7 @@ namespace InventoryScan_Common
         private int CreateBackupFile(out string strRetMsg)
         {
             strRetMsg = string.Empty;
-            int bRetVal = 0;
+            int retVal = 0;
             DirectoryInfo di = null;
             DirectoryInfo[] diA = null;
             FileInfo[] fiA = null;
@@ -746,13 +746,13 @@ namespace InventoryScan_Common
             catch (Exception exMsg)
             {
                 strRetMsg = exMsg.Message;
-                bRetVal = 1;
+                retVal = 1;
                 if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('I', strPrefix + exMsg.Message);
             }
 
             if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('D', strPrefix + "Exit");
 
-            return bRetVal;
+            return retVal;
         }
         /// <summary>
         /// Deletes files one past the amount the we want to keep.  This files will be used to send 

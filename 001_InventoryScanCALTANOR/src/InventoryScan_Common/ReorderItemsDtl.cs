@@ -175,8 +175,8 @@ namespace InventoryScan_Common
                 {
                     if (strResults[0].Length > _PGM.Length)
                     {
-                        string strZip = strResults[0].Substring(_PGM.Length, (strResults[0].Length - _PGM.Length));
-                        _ItemNo = long.Parse(strZip);
+                        string strItemNo = strResults[0].Substring(_PGM.Length, (strResults[0].Length - _PGM.Length));
+                        _ItemNo = long.Parse(strItemNo);
                     }
                     _Qty = int.Parse(strResults[1]);
 
