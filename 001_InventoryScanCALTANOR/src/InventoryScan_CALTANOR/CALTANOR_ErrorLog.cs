@@ -363,12 +363,12 @@ namespace InventoryScan_CALTANOR
                         bMatch = false;
                         for (int j = 0; j < lstFInfoFiles.Count && !bMatch; j++)
                         {
-                            FileInfo fInfoTmp = (FileInfo)lstFInfoFiles[j];
+                            FileInfo fInfoTmp = lstFInfoFiles[j];
 
                             if (fInfoTmp.Name.Equals(strFileNameToFind))
                             {
                                 bMatch = true;
-                                fInfoDstFileObj = (FileInfo)lstFInfoFiles[j];
+                                fInfoDstFileObj = lstFInfoFiles[j];
                             }
                         }
 

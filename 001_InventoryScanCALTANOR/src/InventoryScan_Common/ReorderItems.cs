@@ -1051,7 +1051,7 @@ namespace InventoryScan_Common
                         requestStream.Write(formHeaderBytes, 0, formHeaderBytes.Length);
 
                         // write out our file
-                        byte[] buffer = new Byte[(int)Math.Min(4096, (int)fileStream.Length)];
+                        byte[] buffer = new Byte[Math.Min(4096, (int)fileStream.Length)];
                         int bytesRead = 0;
                         while ((bytesRead = fileStream.Read(buffer, 0, buffer.Length)) != 0)
                         {
@@ -1140,7 +1140,7 @@ namespace InventoryScan_Common
             {
                 if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('D', strPrefix + "Enter");
 
-                webResp = (HttpWebResponse)mWebReq.GetResponse();
+                webResp = mWebReq.GetResponse();
 
                 if (mWebReq.HaveResponse == true)
                 {
@@ -1281,7 +1281,7 @@ namespace InventoryScan_Common
 
                     for (int x = 0; x < mListOfNewScans.Count; x++)
                     {
-                        mDtlLn = (ReorderItemsDtl)mListOfNewScans[x];
+                        mDtlLn = mListOfNewScans[x];
                         outFile.WriteLine(mDtlLn.GetLnToWriteToFile());
                         strLogItemDetail = "Scan written to file ->  ItemId: " + mDtlLn.ItemNo.ToString() + "  Qty: " + mDtlLn.Qty.ToString();
                         if (Config_VMI.LogFile != null) Config_VMI.LogFile.Write('I', strPrefix + strLogItemDetail);
