@@ -431,8 +431,7 @@ namespace InventoryScan_Common
         try
         {
           _strAppDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName);
-          // Same name as PROXYFILENAME with ".old" added.
-          strXmlFileOld = _strAppDir + @"\proxyconfig.xml" + ".old";
+          strXmlFileOld = _strAppDir + PROXYFILENAME + ".old";
           strXmlFile = _strAppDir + PROXYFILENAME;
 
           // Get rid of the OLD--Can do this b/c will never change IP proxy address(es)
